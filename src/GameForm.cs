@@ -124,6 +124,8 @@ namespace WhackAMole
 
 			// Started last because the loop reads moles and calibrationInfo straight away.
 			gameThread = new Thread(new ThreadStart(this.GameLoop));
+			// A background thread, so Quit ends the program while a game is still running.
+			gameThread.IsBackground = true;
 			gameThread.Start();
 		}
 
