@@ -56,7 +56,6 @@ namespace Sdgt
 		private const int WM_MBUTTONDOWN = 0x0207;
 
 		private List<Mouse> mice;
-		private bool disposed;
 
 		public event SdgMouseEventHandler MouseDown;
 		public event SdgKeyEventHandler KeyDown;
@@ -105,7 +104,7 @@ namespace Sdgt
 		public bool PreFilterMessage(ref Message m)
 		{
 			Control control = Control.FromHandle(m.HWnd);
-			if (disposed || RelativeTo == null || control == null
+			if (RelativeTo == null || control == null
 				|| (control != RelativeTo && control.FindForm() != RelativeTo))
 			{
 				return false;
@@ -130,7 +129,6 @@ namespace Sdgt
 
 		protected override void Dispose(bool disposing)
 		{
-			disposed = true;
 			Application.RemoveMessageFilter(this);
 			base.Dispose(disposing);
 		}

@@ -16,7 +16,7 @@ namespace WhackAMole.Tests
 
 		private static GameForm NewGame()
 		{
-			Buffer("gup");
+			UseProjectSounds();
 			GameForm form = new GameForm(new CalibrationInfo(4, Map,
 				new int[] { -10000, -3334, 3333, 10000 }, new Device(), new BufferDescription()));
 			form.Show();

@@ -12,12 +12,14 @@ using Xunit;
 namespace WhackAMole.Tests
 {
 	/// <summary>
-	/// Reads the forms' private state, raises their Sdgt events as the mouse stand-in does, and
-	/// runs with tests/ as the working directory, so that the code's ../sounds are the project's.
+	/// Reads the forms' private state and raises their Sdgt events as the mouse stand-in does.
 	/// </summary>
 	public static class TestSupport
 	{
-		static TestSupport()
+		/// <summary>
+		/// Makes tests/ the working directory, so that the code's ../sounds are the project's.
+		/// </summary>
+		public static void UseProjectSounds()
 		{
 			Directory.SetCurrentDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
 		}
@@ -35,6 +37,7 @@ namespace WhackAMole.Tests
 
 		public static SecondaryBuffer Buffer(string name)
 		{
+			UseProjectSounds();
 			return new SecondaryBuffer("../sounds/" + name + ".wav", new BufferDescription(), new Device());
 		}
 
