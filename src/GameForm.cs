@@ -136,6 +136,10 @@ namespace WhackAMole
 		{
 			if( disposing )
 			{
+				// Closing the window by any means ends the game, as ESC does.
+				gameThread.Abort();
+				gameThread.Join();
+
 				if (components != null) 
 				{
 					components.Dispose();
@@ -336,7 +340,9 @@ namespace WhackAMole
 						// Ten pop-ups per level; passing needs 7, 6, 5 and 5 hits.
 						for (int seq = 0; seq < 10; ++seq)
 						{
-							// Set before GetUp so the first hit brings it to zero and signals.
+							// Set before GetUp so the first hit brings it to zero and signals. A signal
+							// left from a click that came after a timed-out wait is dropped first.
+							arey.Reset();
 							numMolesUp = 1;
 
 							int r = randGen.Next(0, calibrationInfo.NumMoles);
@@ -476,8 +482,8 @@ namespace WhackAMole
 
 		private void sdgManager_MouseDown(object sender, Sdgt.SdgMouseEventArgs e)
 		{
-			// Clicks from the mouse whose ID equals the last mapping index are ignored.
-			if (e.ID == calibrationInfo.MouseToMoleMap.Length - 1)
+			// Clicks from the system mouse, the one mapped to no mole, are ignored.
+			if (calibrationInfo.MouseToMoleMap[e.ID] == -1)
 			{
 				return;
 			}

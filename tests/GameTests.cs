@@ -14,10 +14,10 @@ namespace WhackAMole.Tests
 		/// </summary>
 		private static readonly int[] Map = { 1, 3, 0, 2, -1 };
 
-		private static GameForm NewGame()
+		private static GameForm NewGame(int[] map)
 		{
 			UseProjectSounds();
-			GameForm form = new GameForm(new CalibrationInfo(4, Map,
+			GameForm form = new GameForm(new CalibrationInfo(4, map,
 				new int[] { -10000, -3334, 3333, 10000 }, new Device(), new BufferDescription()));
 			form.Show();
 			return form;
@@ -28,42 +28,56 @@ namespace WhackAMole.Tests
 			Raise(form, "MouseDown", new SdgMouseEventArgs(mouse));
 		}
 
-		private static void PressEscAndCheckTheGameEnded(GameForm form, Mole[] moles)
+		/// <summary>
+		/// Ends the game with ESC, or else closes the window as its close box does.
+		/// </summary>
+		private static void EndTheGameAndCheckItEnded(GameForm form, Mole[] moles, bool pressEsc)
 		{
-			Raise(form, "KeyDown", new SdgKeyEventArgs(Keys.Escape));
+			if (pressEsc)
+			{
+				Raise(form, "KeyDown", new SdgKeyEventArgs(Keys.Escape));
+			}
+			else
+			{
+				form.Close();
+			}
 			Assert.False(((Thread) Field(form, "gameThread")).IsAlive);
 			Assert.True(form.IsDisposed);
 			Assert.All(moles, mole => Assert.False(mole.IsUp));
 		}
 
-		[Fact]
-		public void ClickDuringWelcomeStartsLevelsWhereOnlyHitsOnTheUpMoleCount()
+		[Theory]
+		[InlineData(new int[] { 1, 3, 0, 2, -1 })]
+		[InlineData(new int[] { 1, -1, 3, 0, 2 })]
+		public void ClickDuringWelcomeStartsLevelsWhereOnlyHitsOnTheUpMoleCount(int[] map)
 		{
-			GameForm form = NewGame();
+			GameForm form = NewGame(map);
 			Mole[] moles = (Mole[]) Field(form, "moles");
+			int systemMouse = System.Array.IndexOf(map, -1);
 
-			Click(form, 4);
+			Click(form, systemMouse);
 			Assert.Equal(GameState.NotStarted, Field(form, "currentState"));
 			Click(form, 0);
 			Assert.Equal(GameState.GameMode, Field(form, "currentState"));
 
 			Assert.True(PumpUntil(() => System.Array.Exists(moles, mole => mole.IsUp), 5000));
 			int up = System.Array.FindIndex(moles, mole => mole.IsUp);
-			Click(form, System.Array.IndexOf(Map, (up + 1) % 4));
+			Click(form, System.Array.IndexOf(map, (up + 1) % 4));
+			Click(form, systemMouse);
 			Assert.Equal(0, Field(form, "molesHit"));
 			Assert.True(moles[up].IsUp);
 
-			Click(form, System.Array.IndexOf(Map, up));
+			Click(form, System.Array.IndexOf(map, up));
 			Assert.Equal(1, Field(form, "molesHit"));
 			Assert.False(moles[up].IsUp);
 
-			PressEscAndCheckTheGameEnded(form, moles);
+			EndTheGameAndCheckItEnded(form, moles, true);
 		}
 
 		[Fact]
 		public void TrainingWaitsForEachMoleToBeHitInTurn()
 		{
-			GameForm form = NewGame();
+			GameForm form = NewGame(Map);
 			Mole[] moles = (Mole[]) Field(form, "moles");
 
 			for (int i = 0; i < 4; i++)
@@ -80,7 +94,7 @@ namespace WhackAMole.Tests
 				Assert.False(moles[i].IsUp);
 			}
 
-			PressEscAndCheckTheGameEnded(form, moles);
+			EndTheGameAndCheckItEnded(form, moles, false);
 		}
 
 		[Fact]
