@@ -498,10 +498,10 @@ namespace WhackAMole
 				case GameState.GameMode:
 					// Only a click on an up mole counts. molesHit is read by the game thread when
 					// the level ends.
-					if (moles[(int) calibrationInfo.MouseToMoleMap[e.ID]].IsUp)
+					if (moles[calibrationInfo.MouseToMoleMap[e.ID]].IsUp)
 					{
 						molesHit += 1;
-						moles[(int) calibrationInfo.MouseToMoleMap[e.ID]].Hit();
+						moles[calibrationInfo.MouseToMoleMap[e.ID]].Hit();
 						--numMolesUp;
 						if (numMolesUp == 0)
 						{
@@ -512,9 +512,9 @@ namespace WhackAMole
 
 				// In training, any hit releases the wait, with no count kept.
 				case GameState.TrainingMode:
-					if (moles[(int) calibrationInfo.MouseToMoleMap[e.ID]].IsUp)
+					if (moles[calibrationInfo.MouseToMoleMap[e.ID]].IsUp)
 					{
-						moles[(int) calibrationInfo.MouseToMoleMap[e.ID]].Hit();
+						moles[calibrationInfo.MouseToMoleMap[e.ID]].Hit();
 						arey.Set();
 					}
 					break;

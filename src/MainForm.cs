@@ -152,7 +152,7 @@ namespace WhackAMole
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				// save off mapping and system mouse
-				mouseToMoleMap = (int[]) dlg.Mapping;
+				mouseToMoleMap = dlg.Mapping;
 				// NumMoles is the mapping length minus one. For example, 5 entries give 4 moles.
 				systemMouse = dlg.SystemMouse;
 
