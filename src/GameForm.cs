@@ -25,7 +25,7 @@ namespace WhackAMole
 		/// Set by the mouse handler to wake the game thread. Auto-reset means one Set releases one
 		/// wait, and a Set made before the wait is kept until that wait runs.
 		/// </summary>
-		private AutoResetEvent arey = new AutoResetEvent(false);
+		private AutoResetEvent wakeEvent = new AutoResetEvent(false);
 		private SdgManager sdgManager;
 		private System.Windows.Forms.Label pressEscLabel;
 		private static Random randGen = new Random();
@@ -212,7 +212,7 @@ namespace WhackAMole
 
 						// A click during the welcome or within 5 s of it starts the game and skips
 						// training.
-						arey.WaitOne(5000, true);
+						wakeEvent.WaitOne(5000, true);
 
 						if (currentState == GameState.GameMode)
 						{
@@ -254,7 +254,7 @@ namespace WhackAMole
 						moles[0].Taunt();
 
 						// No timeout: training waits until this mole is hit.
-						arey.WaitOne();
+						wakeEvent.WaitOne();
 
 						buffer = new SecondaryBuffer("../sounds/TrainingPapaIsHere.wav",
 							calibrationInfo.BufferDesc, calibrationInfo.SoundDevice);
@@ -265,7 +265,7 @@ namespace WhackAMole
 						Thread.Sleep(500);
 						moles[1].Taunt();
 
-						arey.WaitOne();
+						wakeEvent.WaitOne();
 
 						buffer = new SecondaryBuffer("../sounds/TrainingBillyIsHere.wav",
 							calibrationInfo.BufferDesc, calibrationInfo.SoundDevice);
@@ -276,7 +276,7 @@ namespace WhackAMole
 						Thread.Sleep(500);
 						moles[2].Taunt();
 
-						arey.WaitOne();
+						wakeEvent.WaitOne();
 
 						buffer = new SecondaryBuffer("../sounds/TrainingMillyIsHere.wav",
 							calibrationInfo.BufferDesc, calibrationInfo.SoundDevice);
@@ -287,7 +287,7 @@ namespace WhackAMole
 						Thread.Sleep(500);
 						moles[3].Taunt();
 
-						arey.WaitOne();
+						wakeEvent.WaitOne();
 
 						buffer = new SecondaryBuffer("../sounds/TrainingAndThatIsAll.wav",
 							calibrationInfo.BufferDesc, calibrationInfo.SoundDevice);
@@ -342,20 +342,20 @@ namespace WhackAMole
 						{
 							// Set before GetUp so the first hit brings it to zero and signals. A signal
 							// left from a click that came after a timed-out wait is dropped first.
-							arey.Reset();
+							wakeEvent.Reset();
 							numMolesUp = 1;
 
 							int r = randGen.Next(0, calibrationInfo.NumMoles);
 							System.Diagnostics.Trace.WriteLine("r = " + r);
 
 							// The mole is hittable from GetUp until Hide, so level 1 allows 500 +
-							// 2000 = 2500 ms. A hit during the Sleep leaves arey set, so the wait
+							// 2000 = 2500 ms. A hit during the Sleep leaves wakeEvent set, so the wait
 							// returns at once.
 							moles[r].GetUp();
 							Thread.Sleep(500);
 							moles[r].Taunt();
 
-							arey.WaitOne(timeout, true);
+							wakeEvent.WaitOne(timeout, true);
 
 							// Does nothing if the mole was already hit.
 							moles[r].Hide();
@@ -437,7 +437,7 @@ namespace WhackAMole
 							WaitForEndOfSound(buffer);
 
 							// wait for a while, then go back to the welcome
-							arey.WaitOne(5000, true);
+							wakeEvent.WaitOne(5000, true);
 
 							if (currentState != GameState.GameMode)
 							{
@@ -492,7 +492,7 @@ namespace WhackAMole
 			{
 				case GameState.NotStarted:
 					currentState = GameState.GameMode;
-					arey.Set();
+					wakeEvent.Set();
 					break;
 
 				case GameState.GameMode:
@@ -505,7 +505,7 @@ namespace WhackAMole
 						--numMolesUp;
 						if (numMolesUp == 0)
 						{
-							arey.Set();
+							wakeEvent.Set();
 						}
 					}
 					break;
@@ -515,13 +515,13 @@ namespace WhackAMole
 					if (moles[calibrationInfo.MouseToMoleMap[e.ID]].IsUp)
 					{
 						moles[calibrationInfo.MouseToMoleMap[e.ID]].Hit();
-						arey.Set();
+						wakeEvent.Set();
 					}
 					break;
 
 				case GameState.GameOver:
 					currentState = GameState.GameMode;
-					arey.Set();
+					wakeEvent.Set();
 					break;
 			}
 		}
