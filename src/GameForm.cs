@@ -375,48 +375,48 @@ namespace WhackAMole
 
 						// see if the player passed
 
-						bool panic = false;
+						bool failed = false;
 
 						switch (level)
 						{
 							case 0:
 								if (molesHit >= 7)
 								{
-									panic = false;
+									failed = false;
 								}
 								else
 								{
-									panic = true;
+									failed = true;
 								}
 								break;
 							case 1:
 								if (molesHit >= 6)
 								{
-									panic = false;
+									failed = false;
 								}
 								else
 								{
-									panic = true;
+									failed = true;
 								}
 								break;
 							case 2:
 								if (molesHit >= 5)
 								{
-									panic = false;
+									failed = false;
 								}
 								else
 								{
-									panic = true;
+									failed = true;
 								}
 								break;
 							case 3:
 								if (molesHit >= 5)
 								{
-									panic = false;
+									failed = false;
 								}
 								else
 								{
-									panic = true;
+									failed = true;
 								}
 								break;
 							default:
@@ -426,7 +426,7 @@ namespace WhackAMole
 						// After a failure, a click within 5 s restarts at level 0, since level -1
 						// is incremented. Otherwise the break leaves the state at GameOver, and
 						// the outer loop returns to the welcome.
-						if (panic)
+						if (failed)
 						{
 							// reset back to level 1
 							currentState = GameState.GameOver;
